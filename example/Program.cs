@@ -104,10 +104,11 @@ static class Program {
 		Console.WriteLine("10 s later the police is " + distance("police") + " from the Character");
 
 		Transform character = GameObject.Find("Character").transform;
-		Console.WriteLine("city group far away, active: " + GameObject.Find("cityGroup").transform.GetChild(0).gameObject.activeSelf);
+		GameObject cityBlocks = GameObject.Find("cityGroup").transform.GetChild(0).gameObject;
+		Console.WriteLine("city group far away, active: " + cityBlocks.activeSelf);
 		character.position = new Vector3(0, 0, 100);
 		play(0.1f);
-		Console.WriteLine("Character at " + character.position + ", city group active: " + GameObject.Find("cityGroup").transform.GetChild(0).gameObject.activeSelf);
+		Console.WriteLine("Character at " + character.position + ", city group active: " + cityBlocks.activeSelf);
 
 		while (!DinoCharacterController.canRestart) {
 			play(0.1f);
@@ -118,7 +119,6 @@ static class Program {
 		}
 		Text restart = GameObject.Find("text_restart").GetComponent<Text>();
 		Console.WriteLine("results text_restart: " + restart.text + (restart.enabled ? " (shown)" : " (hidden)"));
-		trigger = GameObject.Find("Character").GetComponent<DinoCharacterController>().onTrigger;
 		trigger(null);
 		play(0.1f);
 		Console.WriteLine("trigger: " + restart.text);
