@@ -74,7 +74,7 @@ public static class Scene {
 	}
 }
 
-static class Program {
+public static class Program {
 	static void Main() {
 		SceneManager.sceneBuilder = Scene.build;
 		Scene.build(0);
@@ -128,7 +128,7 @@ static class Program {
 		Application.Quit();
 	}
 
-	static void play(float seconds) {
+	public static void play(float seconds) {
 		for (int frame = 0; frame < Math.Round(seconds * 10); frame++) {
 			Engine.Frame(0.1f);
 		}
@@ -138,7 +138,7 @@ static class Program {
 		GameObject.Find(name).SendMessage("OnCollisionEnter", new Collision(new Vector3(0, 0, speed)));
 	}
 
-	static string text(string name) {
+	public static string text(string name) {
 		return GameObject.Find(name).GetComponent<Text>().text;
 	}
 

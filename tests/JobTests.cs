@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Program;
 
 // The engine's state is static.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -20,12 +21,6 @@ public class JobTests {
 		Engine.Frame(0.1f);
 	}
 
-	static void play(float seconds) {
-		for (int frame = 0; frame < System.Math.Round(seconds * 10); frame++) {
-			Engine.Frame(0.1f);
-		}
-	}
-
 	// Plays frames until done, ten seconds at most; returns the time.
 	static float until(System.Func<bool> done) {
 		for (int frame = 0; frame < 100 && !done(); frame++) {
@@ -36,10 +31,6 @@ public class JobTests {
 
 	static GameObject find(string name) {
 		return GameObject.Find(name);
-	}
-
-	static string text(string name) {
-		return find(name).GetComponent<Text>().text;
 	}
 
 	static void hit(GameObject target, float speed) {
