@@ -18,8 +18,9 @@ public class scoring : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		scoreText = GameObject.Find("text_HUDscore").GetComponent<Text>();
-		// Only score is reset here; the object counters keep growing across restarts.
+		// Score and object counters start again each round.
 		score = 0;
+		numBlocks = numCars = numHelicopters = numTanks = 0;
 	}
 	
 	// Update is called once per frame

@@ -63,6 +63,11 @@ public class splashSequence : MonoBehaviour {
                 StartCoroutine(titleDelay());
             }
         }
+        else if (startText != null)
+        {
+            // Blinks the start text once the intro has played.
+            startText.gameObject.SetActive((Time.time%1 < 0.5f));
+        }
 	}
 
     IEnumerator instructionsDelay() {
@@ -85,8 +90,7 @@ public class splashSequence : MonoBehaviour {
 		title.GetComponent<Renderer>().material.color = new Color(1f,1f,1f,1f);
 		GetComponent<AudioSource>().Play();
 		yield return new WaitForSeconds(3);
-		// Evaluated once, so the start text is shown only if this moment falls in the first half
-		// of a second.
+		// Shown for the first half of each second; Update blinks it from here on.
 		startText.gameObject.SetActive((Time.time%1 < 0.5f));
 		playedIntro = true;
     }

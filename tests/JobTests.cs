@@ -173,7 +173,6 @@ public class JobTests {
 		Assert.Same(character, find("Character"));
 
 		hit(find("block1"), 10f);
-		int blocks = scoring.numBlocks;
 		play(60f);
 		Assert.True(DinoCharacterController.canRestart);
 		trigger(null);
@@ -183,7 +182,7 @@ public class JobTests {
 		Assert.Equal(59.9f, DinoCharacterController.timeRemaining, 3);
 		Assert.False(DinoCharacterController.canRestart);
 		Assert.Null(find("resultsPanel"));
-		Assert.Equal((0, blocks), (scoring.score, scoring.numBlocks));
+		Assert.Equal((0, 0), (scoring.score, scoring.numBlocks));
 		Assert.False(find("intro").GetComponent<splashSequence>().screens.activeSelf);
 	}
 
@@ -274,6 +273,9 @@ public class JobTests {
 		Assert.False(splashSequence.playedIntro);
 		float played = until(() => splashSequence.playedIntro);
 		Assert.InRange(played - shown, 2.95f, 3.05f);
-		Assert.Equal(Time.time % 1f < 0.5f, startText.activeSelf);
+		for (int frame = 0; frame < 10; frame++) {
+			Assert.Equal(Time.time % 1f < 0.5f, startText.activeSelf);
+			Engine.Frame(0.1f);
+		}
 	}
 }
