@@ -29,6 +29,14 @@ public class JobTests {
 		return Time.time;
 	}
 
+	// Over a second of frames, shown only in the first half of each second.
+	static void blinks(System.Func<bool> shown) {
+		for (int frame = 0; frame < 10; frame++) {
+			Engine.Frame(0.1f);
+			Assert.Equal(Time.time % 1f < 0.5f, shown());
+		}
+	}
+
 	static GameObject find(string name) {
 		return GameObject.Find(name);
 	}
@@ -198,10 +206,7 @@ public class JobTests {
 		}
 		Text restart = find("text_restart").GetComponent<Text>();
 		Assert.Equal("Trigger to restart!", restart.text);
-		for (int frame = 0; frame < 10; frame++) {
-			Engine.Frame(0.1f);
-			Assert.Equal(Time.time % 1f < 0.5f, restart.enabled);
-		}
+		blinks(() => restart.enabled);
 		find("Character").GetComponent<DinoCharacterController>().onTrigger(null);
 		Engine.Frame(0.1f);
 		Assert.Equal("Loading ...", restart.text);
@@ -273,9 +278,7 @@ public class JobTests {
 		Assert.False(splashSequence.playedIntro);
 		float played = until(() => splashSequence.playedIntro);
 		Assert.InRange(played - shown, 2.95f, 3.05f);
-		for (int frame = 0; frame < 10; frame++) {
-			Assert.Equal(Time.time % 1f < 0.5f, startText.activeSelf);
-			Engine.Frame(0.1f);
-		}
+		Assert.Equal(Time.time % 1f < 0.5f, startText.activeSelf);
+		blinks(() => startText.activeSelf);
 	}
 }
