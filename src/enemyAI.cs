@@ -59,8 +59,8 @@ public class enemyAI : MonoBehaviour {
 		if(revive){
 			// Clones this object at its first recorded position; the clone's own Start records
 			// that spot again.
-			Object newPolice = Object.Instantiate(gameObject, spawnLocation, transform.rotation);
-			newPolice.name = gameObject.name;
+			Object newEnemy = Object.Instantiate(gameObject, spawnLocation, transform.rotation);
+			newEnemy.name = gameObject.name;
 			revive = false;
 		}
 	}
