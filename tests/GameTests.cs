@@ -10,8 +10,8 @@ using static Program;
 // The engine's state is static.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of ../shared/JOBS.md, each on the example's scene.
-public class JobTests {
+// One test for each thing the scripts do, each on the example's scene.
+public class GameTests {
 	// Ends the last scene, builds the example's scene anew and plays its first frame.
 	static void load(bool intro = false) {
 		Application.Quit();
@@ -53,7 +53,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J1_hardHitScoresOnceAndCountsItsTag() {
+	public void hardHitScoresOnceAndCountsItsTag() {
 		load();
 		int blocks = scoring.numBlocks, cars = scoring.numCars, helicopters = scoring.numHelicopters, tanks = scoring.numTanks;
 		GameObject block2 = find("block2");
@@ -78,7 +78,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J2_dyingBlockExplodesHidesAndGoes() {
+	public void dyingBlockExplodesHidesAndGoes() {
 		load();
 		TextWriter console = System.Console.Out;
 		StringWriter output = new StringWriter();
@@ -110,7 +110,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J3_dyingEnemyRespawnsAtItsSpawnSpot() {
+	public void dyingEnemyRespawnsAtItsSpawnSpot() {
 		load();
 		GameObject helicopter = find("helicopter");
 		kill(helicopter);
@@ -127,7 +127,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J4_enemiesChaseThenCircleAndStopAtTimeUp() {
+	public void enemiesChaseThenCircleAndStopAtTimeUp() {
 		load();
 		Transform police = find("police").transform, character = find("Character").transform;
 		police.position = new Vector3(0, 0, 30);
@@ -146,7 +146,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J5_cityGroupIsActiveOnlyNearTheCharacter() {
+	public void cityGroupIsActiveOnlyNearTheCharacter() {
 		load();
 		GameObject group = find("cityGroup").transform.GetChild(0).gameObject;
 		Transform character = find("Character").transform;
@@ -160,7 +160,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J6_explosionGoesWhenItsParticlesDie() {
+	public void explosionGoesWhenItsParticlesDie() {
 		load();
 		ParticleSystem prefab = find("block1").GetComponent<block>().explosionParticles;
 		GameObject explosion = UnityEngine.Object.Instantiate(prefab, Vector3.up, default).gameObject;
@@ -171,7 +171,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J7_roundEndsAndTheTriggerStartsANewOne() {
+	public void roundEndsAndTheTriggerStartsANewOne() {
 		load(intro: true);
 		GameObject character = find("Character");
 		CardboardControlDelegate trigger = character.GetComponent<DinoCharacterController>().onTrigger;
@@ -195,7 +195,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J8_resultsShowTotalsThenBlinkingPromptThenLoading() {
+	public void resultsShowTotalsThenBlinkingPromptThenLoading() {
 		load();
 		hit(find("tank"), 10f);
 		DinoCharacterController.timeRemaining = 0.05f;
@@ -214,7 +214,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J9_eachStartCountsAndOptOutSendsNothing() {
+	public void eachStartCountsAndOptOutSendsNothing() {
 		load();
 		int count = PlayerPrefs.GetInt("sessionCount", 0);
 		load();
@@ -235,7 +235,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J10_sessionStartsOnceLogsWholeSecondsAndEndsOnce() {
+	public void sessionStartsOnceLogsWholeSecondsAndEndsOnce() {
 		load();
 		GoogleAnalyticsV3 ga = find("analytics").GetComponent<GoogleAnalyticsV3>();
 		analyticsController analytics = find("analytics").GetComponent<analyticsController>();
@@ -256,7 +256,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J11_introFadesTheLogoThenShowsTitleAndStartText() {
+	public void introFadesTheLogoThenShowsTitleAndStartText() {
 		load(intro: true);
 		float start = Time.time;
 		GameObject screens = find("intro").GetComponent<splashSequence>().screens;
